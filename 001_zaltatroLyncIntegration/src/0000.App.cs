@@ -20,7 +20,7 @@ namespace _zaltatro_Lync_Integration
             // The log is opened in the constructor so it is ready before Call.xaml, the startup
             // window, is built and writes to it.
             Logger.InitLog(_logFileName);
-            Logger.LoggerLevel = LogLevel.Info;
+            Logger.LoggerLevel = Logger.LEVEL_HIGH;
         }
         #endregion constructor
 

@@ -4,6 +4,7 @@ using Microsoft.Lync.Model;
 using UIElements;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
+using Common;
 using Common.Models;
 using Common.Enums;
 using Common.GA;
@@ -31,7 +32,7 @@ namespace _zaltatro_Lync_Integration
             }
              catch (Exception e)
             {
-                Logger.LogErrorWithGATracking(e, EventAction.LyncFail);
+                Logger.LogErrorWithGATracking(e, EventAction.LyncFail, null);
             }
         }
 
@@ -47,11 +48,10 @@ namespace _zaltatro_Lync_Integration
                 LyncClient lc = LyncClient.GetClient();
 
                 string sip = string.Empty;
-                if (args.Length > 0)
+                if (args.Length > 1)
                 {
                     // The contact address is taken from the last command-line argument; index zero
-                    // is the program path, so a run with no extra argument reads the executable
-                    // path here.
+                    // is the program path, so a run with no extra argument leaves sip empty.
                     sip = args[args.Length - 1];
                 }
 

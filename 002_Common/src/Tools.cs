@@ -95,7 +95,7 @@ namespace Common
         /// </summary>
         /// <param name="p_string">string to apply the check on</param>
         /// <retruns>bool - true if the provided string is an integer number</retruns>
-        public static bool IntegerNumber(string p_string)
+        public static bool IntegerNumber(this string p_string)
         {
             if (p_string == null || p_string.Length == 0)
             {
@@ -110,7 +110,7 @@ namespace Common
         /// </summary>
         /// <param name="sFormatPhoneNo">phone number to format</param>
         /// <returns>the formatted phone number as a string</returns>
-        public static string RemoveNonNumericCharacters(string sFormatPhoneNo)
+        public static string RemoveNonNumericCharacters(this string sFormatPhoneNo)
         {
             // A null string, or a string of digits only, is returned unchanged. An empty string
             // also comes back as it is, because IntegerNumber returns false for it and the loop
@@ -160,7 +160,7 @@ namespace Common
         /// Returns an international-format string such as "+1 212-555-0100". A number of the US
         /// 10-digit shape gets a leading "1"; a "00" international prefix becomes "+".
         /// </summary>
-        public static string FormatPhone(string phoneNo)
+        public static string FormatPhone(this string phoneNo)
         {
             var phoneNumberUtil = PhoneNumberUtil.GetInstance();
             try

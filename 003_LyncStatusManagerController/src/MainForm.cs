@@ -77,7 +77,7 @@ namespace LyncStatusManagerController
 
         private readonly object webClientLock = new object();
 
-        private string url_config = "https://support.vendor.example/downloads/get/7706";
+        private string url_config = Settings.Default.UpdateInfoURL;
 
         private System.Timers.Timer _checkLyncRunning = new System.Timers.Timer(2000.0);
 
@@ -105,11 +105,11 @@ namespace LyncStatusManagerController
         private Dictionary<string, FeedbackType> feedbackTypesMapping = new Dictionary<string, FeedbackType> {
             {
                 TextResources.UIElementsTexts.CaptionGeneralFeedback,
-                FeedbackType.GeneralFeedback
+                FeedbackType.feedback
             },
             {
                 TextResources.UIElementsTexts.CaptionApplicationIssue,
-                FeedbackType.Issue
+                FeedbackType.bug
             }
         };
 
@@ -248,7 +248,7 @@ namespace LyncStatusManagerController
             {
                 Process process = new Process {
                     StartInfo = {
-                        FileName = installPath + "\\" + "LyncStatusManager.exe",
+                        FileName = System.IO.Path.Combine(installPath, "LyncStatusManager.exe"),
                         WorkingDirectory = installPath
                     }
                 };

@@ -26,6 +26,7 @@ namespace Common.Enums
         Install,
         Uninstall,
         GenericError,
-        Feedback
+        Feedback,
+        LyncFail
     }
 }

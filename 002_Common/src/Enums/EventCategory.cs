@@ -9,6 +9,7 @@ namespace Common.Enums
         ProductInstallationTracking,
         AuthenticationRequest,
         ClickToCall,
-        Error
+        Error,
+        Lync
     }
 }

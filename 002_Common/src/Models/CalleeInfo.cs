@@ -10,7 +10,7 @@ namespace Common.Models
     /// </summary>
     public class CalleeInfo
     {
-        private Image _dravaZoLogo = Resources.dravazo_logo;
+        private Image _dravaZoLogo = Resources.eight_by_eight_logo;
 
         public CalleeInfo()
         {

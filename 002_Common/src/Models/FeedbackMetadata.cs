@@ -16,7 +16,7 @@ namespace Common.Models
     public class FeedbackMetadata
     {
         public const string BOUNDARY = "----log_boundary";
-        public const string FeedbackURI = "https://debug-upload.example/uc/processor.php";
+        public static string FeedbackURI { get { return Properties.Settings.Default.FeedbackURI; } }
         /// <summary>
         /// Limit in characters on the log text that GetLogContent keeps.
         /// </summary>

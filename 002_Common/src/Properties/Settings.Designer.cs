@@ -24,5 +24,23 @@ namespace Common.Properties {
                 this["GAClientID"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:8470/vod/")]
+        public string VODApiURL {
+            get {
+                return ((string)(this["VODApiURL"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://debug-upload.example/uc/processor.php")]
+        public string FeedbackURI {
+            get {
+                return ((string)(this["FeedbackURI"]));
+            }
+        }
     }
 }

@@ -12,5 +12,14 @@ namespace LyncStatusManagerController.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://support.vendor.example/downloads/get/7706")]
+        public string UpdateInfoURL {
+            get {
+                return ((string)(this["UpdateInfoURL"]));
+            }
+        }
     }
 }
