@@ -37,6 +37,13 @@ namespace Tests
         }
 
         [Fact]
+        public void FormatPhone_returns_a_number_too_short_to_split_as_it_is()
+        {
+            Assert.Equal(string.Empty, string.Empty.FormatPhone());
+            Assert.Equal("12", "12".FormatPhone());
+        }
+
+        [Fact]
         public void Number_text_helpers()
         {
             Assert.Equal("12125550188", "+1 (212) 555-0188".RemoveNonNumericCharacters());
@@ -65,6 +72,10 @@ namespace Tests
             Assert.Equal(6, RegistryUtils.GetPollingIntervalInSeconds());
             Assert.True(RegistryUtils.IsConsoleVisible());
             Assert.Equal("/opt/app", RegistryUtils.GetInstallPath());
+
+            using (var key = Registry.CurrentUser.CreateSubKey(StandIns.S4BKey))
+                key.SetValue("PollingEnabled", 1, RegistryValueKind.DWord);
+            Assert.True(RegistryUtils.IsPollingEnabled());
             Registry.CurrentUser.DeleteSubKeyTree(StandIns.S4BKey, false);
         }
 

@@ -36,16 +36,19 @@ namespace Tests
             StandIns.SetS4B("ConsoleVisible", null);
         }
 
-        private void StartProgram()
+        private void StartProgram(string lyncState = null)
         {
             string exe = Path.Combine(StandIns.Root, "004_LyncStatusManager", StandIns.Build, "LyncStatusManager.exe");
-            _program = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\"")
+            var startInfo = new ProcessStartInfo("mono", "\"" + exe + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 WorkingDirectory = Path.GetDirectoryName(exe),
-            });
+            };
+            if (lyncState != null)
+                startInfo.EnvironmentVariables["LYNC_STANDIN_STATE"] = lyncState;
+            _program = Process.Start(startInfo);
             _program.OutputDataReceived += (sender, e) => { if (e.Data != null) _output.Add(e.Data); };
             _program.BeginOutputReadLine();
         }
@@ -84,6 +87,18 @@ namespace Tests
             WaitForLine("Waiting for lync client to start....");
 
             StandIns.StartLync();
+            WaitForLine("Listeners attached.");
+        }
+
+        [Fact]
+        public void Start_keeps_waiting_after_an_error_while_attaching()
+        {
+            string state = Path.Combine(StandIns.Data, "lync-state-later.txt");
+            StartProgram(state);
+            WaitForLine("Could not find file \"" + state + "\"");
+
+            File.Copy(Environment.GetEnvironmentVariable("LYNC_STANDIN_STATE"), state);
+
             WaitForLine("Listeners attached.");
         }
 

@@ -241,7 +241,7 @@ namespace Tests
             Assert.Equal(new[] { "PromptForUpdateDialog", GlobalTexts.CheckForUpdates, string.Format(UIElementsTexts.UpdateAvailable, "1.2.0") }, Assert.Single(check("1.2.0")));
             Assert.Equal("ConfirmLatestVersion", Assert.Single(check("1.0.0"))[0]);
             typeof(MainForm).GetField("url_config", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(_form, "http://localhost:9/updateInfo.xml");
-            Assert.Equal("ConfirmLatestVersion", Assert.Single(DialogsDuring(() => Find<Button>("buttonCheckForUpdates").PerformClick()))[0]);
+            Assert.Equal(new[] { "MessageBoxForm", GlobalTexts.CheckForUpdates }, Assert.Single(DialogsDuring(() => Find<Button>("buttonCheckForUpdates").PerformClick())));
         }
 
         [Fact]

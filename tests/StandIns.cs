@@ -53,8 +53,6 @@ namespace Tests
                 "sip:bob@example.com|Bob|Jones"
             });
             Environment.SetEnvironmentVariable("LYNC_STANDIN_STATE", Path.Combine(Data, "lync-state.txt"));
-            // Windows always sets USERNAME; the settings window compares it.
-            Environment.SetEnvironmentVariable("USERNAME", Environment.UserName);
             Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
             _office = Start("mono", Quote(Path.Combine(Root, "stubs", "VirtualOffice", Build, "VirtualOffice.exe")) + " " + Url + " " + Quote(Data));
             StartLync();

@@ -85,17 +85,18 @@ namespace _zaltatro_Lync_Integration
                     {
                         // With several numbers the dialog handles the choice, and number stays
                         // empty here, so the call below only runs for a single number.
-                        var callDialog = new CallDialog(model, EventAction.LyncFail, info, false)
+                        var callDialog = new CallDialog(model, EventAction.CallStartedFromLync, info, false)
                         {
                             StartPosition = FormStartPosition.CenterParent
                         };
                         callDialog.ShowDialog();
+                        callDialog.Dispose();
                     }
 
                     //if at the end, we are left with a valid number (not empty) then call this number.
                     if (!String.IsNullOrEmpty(number))
                     {
-                        GoogleAnalytics.TrackEvent(EventCategory.Lync, EventAction.LyncFail, info);
+                        GoogleAnalytics.TrackEvent(EventCategory.Lync, EventAction.CallStartedFromLync, info);
                         VODActionsManager.Call(number);
                     }
                 }

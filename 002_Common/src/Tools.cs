@@ -53,7 +53,7 @@ namespace Common
         /// caller's IP address. This runs once, in the static initialiser, so the first use of
         /// Tools can block for up to the 2 s request timeout.
         /// </summary>
-        private static string[] _countryCodes = new string[] { GetCountryCodeFromIP(), "US", "CA", "GB", "AUS" };
+        private static string[] _countryCodes = new string[] { GetCountryCodeFromIP(), "US", "CA", "GB", "AU" };
 
         /// <summary>
         /// Tries to make a request to obtain the caller public ip and outputs coresponding country iso 2 code.
@@ -188,6 +188,9 @@ namespace Common
                 // Return the international prefix "+" followed by the first digit as country code, followed by 3 digits,
                 // followed by the rest of the number.
                 // the format should always be "+' Country Code' ' Area Prefix' ' Local Number' "
+                // A number too short for that is returned as it is.
+                if (phoneNo.Length < 4)
+                    return phoneNo;
                 return String.Format("+{0} {1} {2}", phoneNo.Substring(0, 1), phoneNo.Substring(1, 3), phoneNo.Substring(4, phoneNo.Length - 4));
             }
         }
@@ -350,8 +353,9 @@ namespace Common
             string result = string.Empty;
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
-                foreach (ManagementObject os in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+                using (ManagementObjectCollection operatingSystems = searcher.Get())
+                foreach (ManagementObject os in operatingSystems)
                 {
                     result = os["Caption"].ToString();
                     break;

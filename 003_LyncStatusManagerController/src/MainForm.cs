@@ -165,12 +165,9 @@ namespace LyncStatusManagerController
             for (int i = 0; i < processesByName.Length; i++)
             {
                 Process p = processesByName[i];
-                // StartInfo of a process this code did not start does not describe that process,
-                // so the lookup reads this program's own environment rather than the owner of the
-                // chat client process.
-                string text = p.StartInfo.EnvironmentVariables["USERNAME"];
-                string userName = Environment.UserName;
-                if (object.Equals(text, userName))
+                // Each user signed in to Windows has a session of their own, so a chat client in
+                // this program's session is the user's.
+                if (p.SessionId == Process.GetCurrentProcess().SessionId)
                 {
                     return true;
                 }
@@ -291,7 +288,12 @@ namespace LyncStatusManagerController
 
         private void buttonCheckForUpdates_Click(object sender, EventArgs e)
         {
-            if (!this.CheckForUpdates())
+            bool? updateFound = this.CheckForUpdates();
+            if (updateFound == null)
+            {
+                MessageBox.Show(LyncStatusManagerTexts.UpdateCheckFailed, GlobalTexts.CheckForUpdates, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
+            else if (updateFound == false)
             {
                 ConfirmLatestVersion confirmLatestVersion = new ConfirmLatestVersion();
                 confirmLatestVersion.StartPosition = FormStartPosition.CenterParent;
@@ -426,11 +428,15 @@ namespace LyncStatusManagerController
             this.labelHidden.Focus();
         }
 
-        private bool CheckForUpdates()
+        /// <summary>
+        /// True when a newer version was offered, false when this is the latest, null when the
+        /// check failed.
+        /// </summary>
+        private bool? CheckForUpdates()
         {
-            bool result = false;
+            bool? result = null;
             // Runs on the UI thread, so the window stops responding until the download returns or
-            // fails; a null or blank response means "no update found".
+            // fails; a null or blank response means the check failed.
             string text = this.downloadString(this.url_config);
             if (!string.IsNullOrWhiteSpace(text))
             {
@@ -441,14 +447,15 @@ namespace LyncStatusManagerController
                     // DTDs.
                     xmlDocument.XmlResolver = null;
                     xmlDocument.LoadXml(text);
-                    // A missing node makes InnerText throw; the empty catch below turns that, and
-                    // any malformed version string, into "no update".
+                    // A missing node makes InnerText throw; the empty catch below leaves that, and
+                    // any malformed version string, a failed check.
                     string innerText = xmlDocument.SelectSingleNode("/outlook/updateInfo/downloadURL").InnerText;
                     string innerText2 = xmlDocument.SelectSingleNode("/outlook/updateInfo/latestVersion").InnerText;
                     if (!string.IsNullOrWhiteSpace(innerText2))
                     {
                         Version v = new Version(innerText2);
                         Version v2 = new Version(this.GetPluginVersion());
+                        result = false;
                         if (v > v2)
                         {
                             result = true;
@@ -466,12 +473,12 @@ namespace LyncStatusManagerController
         }
 
         /// <summary>
-        /// Any network failure returns null instead of throwing. The client made outside the lock
-        /// is replaced inside it, so only the second client is disposed.
+        /// Any network failure returns null instead of throwing. The client is made inside the lock
+        /// and disposed at the end.
         /// </summary>
         private string downloadString(string url)
         {
-            WebClient webClient = new WebClient();
+            WebClient webClient = null;
             try
             {
                 lock (this.webClientLock)
@@ -485,7 +492,7 @@ namespace LyncStatusManagerController
             }
             finally
             {
-                webClient.Dispose();
+                webClient?.Dispose();
             }
             return null;
         }

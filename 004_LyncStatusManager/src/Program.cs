@@ -211,9 +211,8 @@ namespace LyncStatusManager
                 {
                     Logger.LogError(ex);
                     LyncStatusManager.ConditionalWriteLine(ex.Message);
-                    // Any other error ends the wait without starting the timer, so polling stops
-                    // until something calls this again.
-                    break;
+                    // Any other error drops the client, which is fetched again on the next pass.
+                    _theClient = null;
                 }
 
                 // Retries at the same interval as polling.

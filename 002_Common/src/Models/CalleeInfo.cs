@@ -92,9 +92,11 @@ namespace Common.Models
             {
                 Logger.LogInfo("Adding lync profile pic.");
                 System.IO.Stream stream = contact.GetContactInformation(ContactInformationType.Photo) as System.IO.Stream;
-                calleeInfo.ProfilePic = Image.FromStream(stream);
-                stream.Close();
-                stream.Dispose();
+                // The photo is copied, because an image read from a stream needs that stream open
+                // for as long as the image is used.
+                using (stream)
+                using (Image photo = Image.FromStream(stream))
+                    calleeInfo.ProfilePic = new Bitmap(photo);
             } 
             catch(System.Exception ex)
             {

@@ -127,12 +127,13 @@ namespace Common.Models
             var logFilePathAndName = String.IsNullOrEmpty(_logFileName) ? Logger.LogFilePathAndName : Path.Combine(Logger.AppDataPath, _logFileName);
             if (!string.IsNullOrEmpty(logFilePathAndName))
             {
-                var zip = new ZipFile();
-                zip.AddFile(logFilePathAndName, "");
-                // The archive is written next to the log file under the same name plus ".zip", and
-                // each upload saves over it again.
-                zip.Save(logFilePathAndName + ".zip");
-                zip.Dispose();
+                using (var zip = new ZipFile())
+                {
+                    zip.AddFile(logFilePathAndName, "");
+                    // The archive is written next to the log file under the same name plus ".zip", and
+                    // each upload saves over it again.
+                    zip.Save(logFilePathAndName + ".zip");
+                }
                 return File.ReadAllBytes(logFilePathAndName + ".zip");
             }
             // Without a log path the file part is sent with no content.

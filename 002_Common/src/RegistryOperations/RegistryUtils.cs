@@ -26,15 +26,14 @@ namespace Common.RegistryOperations
                 if (key == null)
                     return false;
                 object pollingEnabled = key.GetValue("PollingEnabled");
-                // A missing value means polling is enabled. A non-string value, such as a DWORD,
-                // throws InvalidCastException.
-                return pollingEnabled == null || (string)pollingEnabled == "1";
+                // A missing value means polling is enabled. A DWORD 1 counts as "1".
+                return pollingEnabled == null || pollingEnabled.ToString() == "1";
             }
         }
 
         /// <summary>
         /// The registry holds milliseconds. For example, 6500 becomes 6 seconds with integer
-        /// division, and anything under 1000 becomes 0.
+        /// division, and anything under 1000 gives the default.
         /// </summary>
         public static int GetPollingIntervalInSeconds()
         {
@@ -47,7 +46,7 @@ namespace Common.RegistryOperations
                 if(pollingIntervalVal == null)
                     return defaultPollingInterval;
                 int pollingInterval;
-                if (Int32.TryParse(pollingIntervalVal.ToString(), out pollingInterval))
+                if (Int32.TryParse(pollingIntervalVal.ToString(), out pollingInterval) && pollingInterval >= 1000)
                     pollingInterval = pollingInterval / 1000;
                 else
                     pollingInterval = defaultPollingInterval;
@@ -62,8 +61,8 @@ namespace Common.RegistryOperations
                 if (key == null)
                     return false;
                 object consoleVisible = key.GetValue("ConsoleVisible");
-                // Only the string "1" counts as true. A DWORD value throws InvalidCastException.
-                return consoleVisible != null && (string)consoleVisible == "1";
+                // Only "1", as a string or a DWORD, counts as true.
+                return consoleVisible != null && consoleVisible.ToString() == "1";
             }
         }
 
