@@ -38,7 +38,7 @@ namespace Tests
 
         private void StartProgram(string lyncState = null)
         {
-            string exe = Path.Combine(StandIns.Root, "004_LyncStatusManager", StandIns.Build, "LyncStatusManager.exe");
+            string exe = Path.Combine(StandIns.Root, "LyncStatusManager", StandIns.Build, "LyncStatusManager.exe");
             var startInfo = new ProcessStartInfo("mono", "\"" + exe + "\"")
             {
                 UseShellExecute = false,

@@ -108,7 +108,7 @@ namespace Tests
         public void OK_saves_a_changed_box_and_starts_LyncStatusManager_from_InstallPath()
         {
             StandIns.SetS4B("PollingEnabled", "0");
-            StandIns.SetS4B("InstallPath", Path.Combine(StandIns.Root, "004_LyncStatusManager", StandIns.Build));
+            StandIns.SetS4B("InstallPath", Path.Combine(StandIns.Root, "LyncStatusManager", StandIns.Build));
             Func<string[]> started = () => Directory.GetDirectories("/proc").Where(d =>
             {
                 try { return File.ReadAllText(Path.Combine(d, "cmdline")).Contains("LyncStatusManager.exe"); }
