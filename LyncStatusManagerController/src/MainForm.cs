@@ -23,7 +23,7 @@ namespace LyncStatusManagerController
 {
     public class MainForm : Form
     {
-        private bool __edited;
+        private bool _isEdited;
 
         private const string XPATH_BASE = "/outlook/";
 
@@ -55,15 +55,15 @@ namespace LyncStatusManagerController
 
         private Button buttonCancelFeedback;
 
-        private Label label2;
+        private Label labelFeedbackType;
 
         private ComboBox comboBoxFeedbackType;
 
         private Panel panelWaitForFeedback;
 
-        private PictureBox pictureBox1;
+        private PictureBox pictureBoxSpinner;
 
-        private Label label3;
+        private Label labelSendingFeedback;
 
         private Panel panelFeedbackSubmitted;
 
@@ -85,16 +85,16 @@ namespace LyncStatusManagerController
         /// Setting this also enables Submit, so the button is active only once real text replaces
         /// the placeholder.
         /// </summary>
-        private bool _isEdited
+        private bool IsEdited
         {
             get
             {
-                return this.__edited;
+                return this._isEdited;
             }
             set
             {
-                this.__edited = value;
-                this.buttonSubmitFeedback.Enabled = this.__edited;
+                this._isEdited = value;
+                this.buttonSubmitFeedback.Enabled = this._isEdited;
             }
         }
 
@@ -131,10 +131,10 @@ namespace LyncStatusManagerController
             this.buttonSendFeedback.Text = GlobalTexts.SendFeedback;
             this.buttonCheckForUpdates.Text = GlobalTexts.CheckForUpdates;
             this.labelVersion.Text = LyncStatusManagerTexts.AppVersion;
-            this.label2.Text = LyncStatusManagerTexts.FeedbackType;
+            this.labelFeedbackType.Text = LyncStatusManagerTexts.FeedbackType;
             this.buttonCancelFeedback.Text = GlobalTexts.Cancel;
             this.buttonSubmitFeedback.Text = GlobalTexts.Submit;
-            this.label3.Text = LyncStatusManagerTexts.SendingYourFeedback;
+            this.labelSendingFeedback.Text = LyncStatusManagerTexts.SendingYourFeedback;
             this.Text = LyncStatusManagerTexts.Title;
         }
 
@@ -197,10 +197,10 @@ namespace LyncStatusManagerController
 
         private void LoadData()
         {
-            string text = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            this.labelVersion.Text = string.Format(LyncStatusManagerTexts.AppVersion, text.Substring(0, text.LastIndexOf('.')));
+            string version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            this.labelVersion.Text = string.Format(LyncStatusManagerTexts.AppVersion, version.Substring(0, version.LastIndexOf('.')));
             this._pollingEnabled = (RegistryUtils.IsPollingEnabled() ? "1" : "0");
-            this.checkBoxTogglePolling.Checked = object.Equals(this._pollingEnabled, "1");
+            this.checkBoxTogglePolling.Checked = this._pollingEnabled == "1";
             this.BindFeedbackTypes();
             this.ResetDescription();
         }
@@ -378,9 +378,9 @@ namespace LyncStatusManagerController
 
         private void textBoxFeedbackDescription_TextChanged(object sender, EventArgs e)
         {
-            if (!string.IsNullOrEmpty(this.textBoxFeedbackDescription.Text) && !this._isEdited)
+            if (!string.IsNullOrEmpty(this.textBoxFeedbackDescription.Text) && !this.IsEdited)
             {
-                this._isEdited = true;
+                this.IsEdited = true;
             }
         }
 
@@ -390,7 +390,7 @@ namespace LyncStatusManagerController
         /// </summary>
         private void textBoxFeedbackDescription_Enter(object sender, EventArgs e)
         {
-            if (!this._isEdited)
+            if (!this.IsEdited)
             {
                 this.textBoxFeedbackDescription.Text = string.Empty;
             }
@@ -410,13 +410,13 @@ namespace LyncStatusManagerController
 
         /// <summary>
         /// Setting Text here raises TextChanged with the placeholder text, which would set
-        /// _isEdited, so the flag is cleared last.
+        /// IsEdited, so the flag is cleared last.
         /// </summary>
         private void ResetDescription()
         {
             this.textBoxFeedbackDescription.Font = new Font("Microsoft Sans Serif", 7.8f, FontStyle.Italic, GraphicsUnit.Point, 0);
             this.textBoxFeedbackDescription.Text = LyncStatusManagerTexts.FeedbackDescriptionText;
-            this._isEdited = false;
+            this.IsEdited = false;
         }
 
         /// <summary>
@@ -449,17 +449,17 @@ namespace LyncStatusManagerController
                     xmlDocument.LoadXml(text);
                     // A missing node makes InnerText throw; the empty catch below leaves that, and
                     // any malformed version string, a failed check.
-                    string innerText = xmlDocument.SelectSingleNode("/outlook/updateInfo/downloadURL").InnerText;
-                    string innerText2 = xmlDocument.SelectSingleNode("/outlook/updateInfo/latestVersion").InnerText;
-                    if (!string.IsNullOrWhiteSpace(innerText2))
+                    string downloadURL = xmlDocument.SelectSingleNode("/outlook/updateInfo/downloadURL").InnerText;
+                    string latestVersionText = xmlDocument.SelectSingleNode("/outlook/updateInfo/latestVersion").InnerText;
+                    if (!string.IsNullOrWhiteSpace(latestVersionText))
                     {
-                        Version v = new Version(innerText2);
-                        Version v2 = new Version(this.GetPluginVersion());
+                        Version latestVersion = new Version(latestVersionText);
+                        Version pluginVersion = new Version(this.GetPluginVersion());
                         result = false;
-                        if (v > v2)
+                        if (latestVersion > pluginVersion)
                         {
                             result = true;
-                            PromptForUpdateDialog promptForUpdateDialog = new PromptForUpdateDialog(innerText2, innerText);
+                            PromptForUpdateDialog promptForUpdateDialog = new PromptForUpdateDialog(latestVersionText, downloadURL);
                             promptForUpdateDialog.ShowDialog();
                             promptForUpdateDialog.Dispose();
                         }
@@ -500,7 +500,7 @@ namespace LyncStatusManagerController
         private string GetPluginVersion()
         {
             Version version = Assembly.GetExecutingAssembly().GetName().Version;
-            return unchecked(version.Major.ToString() + "." + version.Minor.ToString() + "." + version.Build.ToString());
+            return version.Major.ToString() + "." + version.Minor.ToString() + "." + version.Build.ToString();
         }
 
         protected override void Dispose(bool disposing)
@@ -526,21 +526,21 @@ namespace LyncStatusManagerController
             labelVersion = new Label();
             panelFeedback = new Panel();
             comboBoxFeedbackType = new ComboBox();
-            label2 = new Label();
+            labelFeedbackType = new Label();
             buttonCancelFeedback = new Button();
             buttonSubmitFeedback = new Button();
             textBoxFeedbackDescription = new TextBox();
             labelHidden = new Label();
             panelWaitForFeedback = new Panel();
-            label3 = new Label();
-            pictureBox1 = new PictureBox();
+            labelSendingFeedback = new Label();
+            pictureBoxSpinner = new PictureBox();
             panelFeedbackSubmitted = new Panel();
             labelFeedbackSubmissionResult = new Label();
             groupBoxOptions.SuspendLayout();
             panelOptions.SuspendLayout();
             panelFeedback.SuspendLayout();
             panelWaitForFeedback.SuspendLayout();
-            ((ISupportInitialize)pictureBox1).BeginInit();
+            ((ISupportInitialize)pictureBoxSpinner).BeginInit();
             panelFeedbackSubmitted.SuspendLayout();
             base.SuspendLayout();
             checkBoxTogglePolling.AutoSize = true;
@@ -611,7 +611,7 @@ namespace LyncStatusManagerController
             labelVersion.Size = new Size(140, 13);
             labelVersion.TabIndex = 9;
             panelFeedback.Controls.Add(comboBoxFeedbackType);
-            panelFeedback.Controls.Add(label2);
+            panelFeedback.Controls.Add(labelFeedbackType);
             panelFeedback.Controls.Add(buttonCancelFeedback);
             panelFeedback.Controls.Add(buttonSubmitFeedback);
             panelFeedback.Controls.Add(textBoxFeedbackDescription);
@@ -629,12 +629,12 @@ namespace LyncStatusManagerController
             comboBoxFeedbackType.Name = "comboBoxFeedbackType";
             comboBoxFeedbackType.Size = new Size(152, 21);
             comboBoxFeedbackType.TabIndex = 4;
-            label2.AutoSize = true;
-            label2.Location = new Point(7, 105);
-            label2.Margin = new Padding(2, 0, 2, 0);
-            label2.Name = "label2";
-            label2.Size = new Size(81, 13);
-            label2.TabIndex = 3;
+            labelFeedbackType.AutoSize = true;
+            labelFeedbackType.Location = new Point(7, 105);
+            labelFeedbackType.Margin = new Padding(2, 0, 2, 0);
+            labelFeedbackType.Name = "labelFeedbackType";
+            labelFeedbackType.Size = new Size(81, 13);
+            labelFeedbackType.TabIndex = 3;
             buttonCancelFeedback.Location = new Point(283, 130);
             buttonCancelFeedback.Margin = new Padding(2);
             buttonCancelFeedback.Name = "buttonCancelFeedback";
@@ -665,8 +665,8 @@ namespace LyncStatusManagerController
             labelHidden.Name = "labelHidden";
             labelHidden.Size = new Size(0, 13);
             labelHidden.TabIndex = 5;
-            panelWaitForFeedback.Controls.Add(label3);
-            panelWaitForFeedback.Controls.Add(pictureBox1);
+            panelWaitForFeedback.Controls.Add(labelSendingFeedback);
+            panelWaitForFeedback.Controls.Add(pictureBoxSpinner);
             panelWaitForFeedback.Font = new Font("Microsoft Sans Serif", 7.8f, FontStyle.Italic, GraphicsUnit.Point, 0);
             panelWaitForFeedback.ForeColor = SystemColors.ControlLight;
             panelWaitForFeedback.Location = new Point(9, 7);
@@ -674,23 +674,23 @@ namespace LyncStatusManagerController
             panelWaitForFeedback.Name = "panelWaitForFeedback";
             panelWaitForFeedback.Size = new Size(352, 157);
             panelWaitForFeedback.TabIndex = 5;
-            label3.AutoSize = true;
-            label3.Font = new Font("Microsoft Sans Serif", 10.2f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            label3.ForeColor = SystemColors.ControlText;
-            label3.Location = new Point(100, 63);
-            label3.Margin = new Padding(2, 0, 2, 0);
-            label3.Name = "label3";
-            label3.Size = new Size(170, 17);
-            label3.TabIndex = 1;
-            pictureBox1.Image = (Image)componentResourceManager.GetObject("pictureBox1.Image");
-            pictureBox1.InitialImage = null;
-            pictureBox1.Location = new Point(72, 58);
-            pictureBox1.Margin = new Padding(2);
-            pictureBox1.Name = "pictureBox1";
-            pictureBox1.Size = new Size(24, 26);
-            pictureBox1.SizeMode = PictureBoxSizeMode.StretchImage;
-            pictureBox1.TabIndex = 0;
-            pictureBox1.TabStop = false;
+            labelSendingFeedback.AutoSize = true;
+            labelSendingFeedback.Font = new Font("Microsoft Sans Serif", 10.2f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            labelSendingFeedback.ForeColor = SystemColors.ControlText;
+            labelSendingFeedback.Location = new Point(100, 63);
+            labelSendingFeedback.Margin = new Padding(2, 0, 2, 0);
+            labelSendingFeedback.Name = "labelSendingFeedback";
+            labelSendingFeedback.Size = new Size(170, 17);
+            labelSendingFeedback.TabIndex = 1;
+            pictureBoxSpinner.Image = (Image)componentResourceManager.GetObject("pictureBoxSpinner.Image");
+            pictureBoxSpinner.InitialImage = null;
+            pictureBoxSpinner.Location = new Point(72, 58);
+            pictureBoxSpinner.Margin = new Padding(2);
+            pictureBoxSpinner.Name = "pictureBoxSpinner";
+            pictureBoxSpinner.Size = new Size(24, 26);
+            pictureBoxSpinner.SizeMode = PictureBoxSizeMode.StretchImage;
+            pictureBoxSpinner.TabIndex = 0;
+            pictureBoxSpinner.TabStop = false;
             panelFeedbackSubmitted.Controls.Add(labelFeedbackSubmissionResult);
             panelFeedbackSubmitted.Location = new Point(9, 7);
             panelFeedbackSubmitted.Margin = new Padding(2);
@@ -726,7 +726,7 @@ namespace LyncStatusManagerController
             panelFeedback.PerformLayout();
             panelWaitForFeedback.ResumeLayout(false);
             panelWaitForFeedback.PerformLayout();
-            ((ISupportInitialize)pictureBox1).EndInit();
+            ((ISupportInitialize)pictureBoxSpinner).EndInit();
             panelFeedbackSubmitted.ResumeLayout(false);
             panelFeedbackSubmitted.PerformLayout();
             base.ResumeLayout(false);
