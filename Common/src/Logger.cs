@@ -111,7 +111,7 @@ namespace Common
                 else if (type == LEVEL_MED) typeString = "WARNING";
                 else typeString = "INFO";
                 string logLine = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + " " + typeString + " - " + message;
-                writeLineDelegate.BeginInvoke((logLine), null, null);
+                writeLineDelegate.BeginInvoke(logLine, null, null);
             }
             catch { }
         }

@@ -235,7 +235,7 @@ namespace Common
                             {
                                 Console.WriteLine("Name: " + name);
                             }
-                            if (name != null && VODDisplayName == name.ToString())
+                            if (name != null && VODDisplayName == name)
                             {
                                 Console.WriteLine($"Found: {name}");
 

@@ -64,10 +64,10 @@ namespace LyncStatusManager
             {
                 try
                 {
-                    // Idle availabilities, and the raw value 15500, are published as Free with the
+                    // Idle availabilities, and Away, are published as Free with the
                     // Available activity. Note this overwrites the caller's object, so a stored
                     // previous state is changed too.
-                    if (state.Availability == (ContactAvailability)15500 || state.Availability == ContactAvailability.FreeIdle || state.Availability == ContactAvailability.BusyIdle)
+                    if (state.Availability == ContactAvailability.Away || state.Availability == ContactAvailability.FreeIdle || state.Availability == ContactAvailability.BusyIdle)
                     {
                         state.Availability = ContactAvailability.Free;
                         state.ActivityId = Properties.Settings.Default.Available;

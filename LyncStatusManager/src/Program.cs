@@ -14,7 +14,7 @@ namespace LyncStatusManager
 {
     class Program
     {
-        static System.Timers.Timer _t = new System.Timers.Timer();
+        static System.Timers.Timer _pollingTimer = new System.Timers.Timer();
         /// <summary>
         /// True between publishing a call or meeting presence and restoring Free; it stops the same
         /// state from being published on every tick.
@@ -43,7 +43,7 @@ namespace LyncStatusManager
             mutex.ReleaseMutex();
 
             Logger.InitLog("8x8LyncPresence.log");
-            Logger.LoggerLevel = 2;
+            Logger.LoggerLevel = Logger.LEVEL_HIGH;
             Logger.LogInfo("Starting presence updater...");
 
             if(!LyncStatusManager.IsConsoleVisible)
@@ -54,8 +54,8 @@ namespace LyncStatusManager
                 Logger.LogWarning("Presence update is disabled. Closing");
                 return;
             }
-            _t.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
-            _t.Interval = _pollingInterval;
+            _pollingTimer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
+            _pollingTimer.Interval = _pollingInterval;
             LyncStatusManager.ConditionalWriteLine("Set polling interval: " + _pollingInterval);
             WaitForLyncClient();
             // Blocks until console input arrives; the timer then stops, and Exit puts back the
@@ -244,7 +244,7 @@ namespace LyncStatusManager
             _theClient.Self.Contact.ContactInformationChanged += new EventHandler<ContactInformationChangedEventArgs>(Contact_ContactInformationChanged);
 
             // Polling begins only when a signed-in client is attached.
-            _t.Start();
+            _pollingTimer.Start();
             LyncStatusManager.ConditionalWriteLine("Listeners attached.");
         }
 
@@ -255,8 +255,8 @@ namespace LyncStatusManager
         {
             LyncStatusManager.ConditionalWriteLine("Reset");
             // Stopped first so no tick runs while the client is being replaced.
-            if (_t.Enabled)
-                _t.Stop();
+            if (_pollingTimer.Enabled)
+                _pollingTimer.Stop();
 
             if (_theClient != null)
             {

@@ -42,8 +42,7 @@ namespace LyncStatusManagerController
 			Process[] processesByName = Process.GetProcessesByName("LyncStatusManagerController");
 			if (processesByName != null && processesByName.Length != 0)
 			{
-				Process[] array = processesByName;
-				foreach (Process process in array)
+				foreach (Process process in processesByName)
 				{
 					WinAPI.ShowToFront(process.MainWindowHandle);
 				}
